@@ -86,8 +86,8 @@ namespace WinIP
 		}
 
 		private void btnGo_Click(object sender, System.EventArgs e) {
-			// Each click starts a new process and replaces the field; earlier instances are not
-			// disposed here.
+			// Each click starts a new process and replaces the field; the process and its streams
+			// are disposed before the click returns, even when it fails.
 			proc = new Process();
 			string sOutput = null;
 
@@ -102,24 +102,31 @@ namespace WinIP
 			System.IO.StreamWriter streamin = proc.StandardInput;
 			streamin.AutoFlush = true;
 			System.IO.StreamReader streamout = proc.StandardOutput;
-			
-			// The written lines only give the child something to read if it waits on input;
-			// AutoFlush sends them immediately.
-			streamin.Write(System.Environment.NewLine);
-			streamin.Write("exit" + System.Environment.NewLine);
-			// ReadToEnd blocks the UI thread until ipconfig closes its output, so the form stays
-			// unresponsive while the command runs.
-			sOutput = streamout.ReadToEnd();
+			try {
+				// The written lines only give the child something to read if it waits on input;
+				// AutoFlush sends them immediately.
+				streamin.Write(System.Environment.NewLine);
+				streamin.Write("exit" + System.Environment.NewLine);
+				// ReadToEnd blocks the UI thread until ipconfig closes its output, so the form stays
+				// unresponsive while the command runs.
+				sOutput = streamout.ReadToEnd();
 
-			// Kill only runs if the process is still alive after its output ended, so a stalled
-			// child cannot outlive the click.
-			if (!proc.HasExited)
-				proc.Kill();
+				// Kill only runs if the process is still alive after its output ended, so a stalled
+				// child cannot outlive the click; one that exits between the check and the Kill is let go.
+				if (!proc.HasExited) {
+					try {
+						proc.Kill();
+					} catch (Exception) when (proc.HasExited) {
+					}
+				}
 
-			txtInfo.Clear();
-			txtInfo.Text = sOutput;
-			streamin.Close();
-			streamout.Close();
+				txtInfo.Clear();
+				txtInfo.Text = sOutput;
+			} finally {
+				streamin.Close();
+				streamout.Close();
+				proc.Dispose();
+			}
 		}
 
 		private void btnExit_Click(object sender, System.EventArgs e) {

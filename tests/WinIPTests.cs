@@ -49,5 +49,22 @@ namespace WinIP.Tests
 				Assert.DoesNotContain("stale", txtInfo.Text);
 			}
 		}
+
+		[Fact]
+		public void GoAgainAndAgainLeavesNoHandlesOpen() {
+			using (WinIP form = new WinIP()) {
+				form.Show();
+				System.Windows.Forms.Button btnGo = Find<System.Windows.Forms.Button>(form, "btnGo");
+				btnGo.PerformClick();
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				int open = System.IO.Directory.GetFileSystemEntries("/proc/self/fd").Length;
+
+				for (int i = 0; i < 20; i++)
+					btnGo.PerformClick();
+
+				Assert.Equal(open, System.IO.Directory.GetFileSystemEntries("/proc/self/fd").Length);
+			}
+		}
 	}
 }
