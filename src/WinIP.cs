@@ -54,7 +54,7 @@ namespace WinIP
 			// 
 			txtInfo.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
 			txtInfo.AutoSize = false;
-			txtInfo.Font = new System.Drawing.Font("Verdana", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			txtInfo.Font = new System.Drawing.Font("Verdana", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			txtInfo.Location = new System.Drawing.Point(8, 8);
 			txtInfo.Multiline = true;
 			txtInfo.Name = "txtInfo";
@@ -72,7 +72,7 @@ namespace WinIP
 																  txtInfo,
 																  btnExit,
 																  btnGo});
-			Font = new System.Drawing.Font("Verdana", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			Font = new System.Drawing.Font("Verdana", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			Name = "WinIP";
 			StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			Text = "WinIP";
